@@ -332,12 +332,13 @@ public class SpaceGameManager : MonoBehaviour
         if ((!gameStarted)&&(this.planetTypes.Count > 0))
         { // Only add people during the lobby states
             int planetIndex = Random.Range(0, planetTypes.Count);
-            // planets is read with the same index as planetTypes, so it needs at least as many
-            // entries; the name starts as the id.
+            // planets is read with the same index as planetTypes, so both lose the taken entry;
+            // the name starts as the id.
             Player newPlayer = new Player(id.ToString(), id, planetTypes[planetIndex], planets[planetIndex]);
 
             //Remove the planet from availible ones since its taken
             planetTypes.RemoveAt(planetIndex);
+            planets.RemoveAt(planetIndex);
 
             //Add the player to the live list of players
             playerList.Add(newPlayer);
