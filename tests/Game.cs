@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Text.Json;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The server stand-in on a free port, shared by the tests, which run one at a time.</summary>
+public sealed class Server : IDisposable
+{
+    public readonly string Url;
+    readonly Process node;
+
+    public Server()
+    {
+        string script = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/server/server.js");
+        ProcessStartInfo start = new ProcessStartInfo("node", script) { RedirectStandardOutput = true };
+        start.Environment["PORT"] = "0";
+        node = Process.Start(start);
+        Url = "http://" + node.StandardOutput.ReadLine().Split(' ')[2];
+    }
+
+    public void Dispose() => node.Kill();
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<Server> { }
+
+/// <summary>A phone as the server sees one: it sends messages and keeps each playerInfo it gets.</summary>
+public sealed class Phone
+{
+    public readonly ConcurrentQueue<JsonElement> infos = new ConcurrentQueue<JsonElement>();
+    readonly SocketIOClient.SocketIO socket;
+
+    public Phone(string url)
+    {
+        socket = new SocketIOClient.SocketIO(url, new SocketIOClient.SocketIOOptions { Transport = SocketIOClient.Transport.TransportProtocol.WebSocket });
+        socket.On("playerInfo", r => infos.Enqueue(JsonDocument.Parse(r.GetValue<string>()).RootElement));
+        socket.ConnectAsync().Wait();
+    }
+
+    public void Send(string ev, params object[] data) => socket.EmitAsync(ev, data).Wait();
+
+    /// <summary>Sends join until the game answers, since the game may still be connecting.</summary>
+    public JsonElement Join()
+    {
+        for (int tries = 0; tries < 50; tries++)
+        {
+            Send("join");
+            if (Game.Steps(0.2f, () => !infos.IsEmpty)) return Next();
+        }
+        throw new TimeoutException("no playerInfo");
+    }
+
+    public JsonElement Next()
+    {
+        Assert.True(Game.Steps(5, () => !infos.IsEmpty), "no playerInfo");
+        infos.TryDequeue(out JsonElement info);
+        return info;
+    }
+}
+
+public static class Game
+{
+    /// <summary>Loads the scene as the example does and runs Start.</summary>
+    public static SpaceGameManager Load(Server server)
+    {
+        Engine.Reset();
+        PlanetView._instance = null;
+        SpaceGameManager GM = GameScene.Load(server.Url);
+        Engine.Step();
+        return GM;
+    }
+
+    /// <summary>Steps the loop for this long in game time, or until the condition holds (then in real
+    /// time, since the condition waits for the network); true once it holds.</summary>
+    public static bool Steps(float seconds, Func<bool> until = null)
+    {
+        for (int i = 0; i < seconds / Time.deltaTime; i++)
+        {
+            Engine.Step();
+            if (until == null) continue;
+            Thread.Sleep(20);
+            if (until()) return true;
+        }
+        return until == null;
+    }
+}
