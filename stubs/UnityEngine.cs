@@ -87,7 +87,7 @@ namespace UnityEngine
                 foreach (Component c in obj.components)
                 {
                     if (c is UI.Text t && t.text != t.shown) { t.shown = t.text; Console.WriteLine("[" + obj.name + "] " + t.text); }
-                    if (c is LineRenderer l && !l.shown && l.ends.All(e => e.HasValue)) { l.shown = true; Console.WriteLine("[line] " + l.ends[0] + " - " + l.ends[1]); }
+                    if (c is LineRenderer l && !l.shown && l.start.HasValue && l.end.HasValue) { l.shown = true; Console.WriteLine("[line] " + l.start + " - " + l.end); }
                 }
         }
 
@@ -209,10 +209,13 @@ namespace UnityEngine
 
     public class LineRenderer : Component
     {
-        internal Vector3?[] ends = new Vector3?[2];
+        internal Vector3? start, end;
         internal bool shown;
 
-        public void SetPosition(int index, Vector3 position) => ends[index] = position;
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index == 0) start = position; else end = position;
+        }
     }
 
     public class Collision { }
