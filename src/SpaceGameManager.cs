@@ -261,6 +261,7 @@ public class SpaceGameManager : MonoBehaviour
                         //If they have the ability to solve their crisis consume that resource
                         player.resources.RemoveAt(i);
                         containsResource = false;
+                        break;
                     }
                 }
 
