@@ -49,14 +49,14 @@ public sealed class Phone
         for (int tries = 0; tries < 50; tries++)
         {
             Send("join");
-            if (Game.Steps(0.2f, () => !infos.IsEmpty)) return Next();
+            if (Game.Until(() => !infos.IsEmpty, 0.2f)) return Next();
         }
         throw new TimeoutException("no playerInfo");
     }
 
     public JsonElement Next()
     {
-        Assert.True(Game.Steps(5, () => !infos.IsEmpty), "no playerInfo");
+        Assert.True(Game.Until(() => !infos.IsEmpty), "no playerInfo");
         infos.TryDequeue(out JsonElement info);
         return info;
     }
@@ -74,17 +74,32 @@ public static class Game
         return GM;
     }
 
-    /// <summary>Steps the loop for this long in game time, or until the condition holds (then in real
-    /// time, since the condition waits for the network); true once it holds.</summary>
-    public static bool Steps(float seconds, Func<bool> until = null)
+    /// <summary>What the big screen printed while the game played.</summary>
+    public static string Screen(Action play)
+    {
+        TextWriter console = Console.Out;
+        StringWriter screen = new StringWriter();
+        Console.SetOut(screen);
+        try { play(); }
+        finally { Console.SetOut(console); }
+        return screen.ToString();
+    }
+
+    /// <summary>Steps the loop for this long in game time.</summary>
+    public static void Steps(float seconds)
+    {
+        for (int i = 0; i < seconds / Time.deltaTime; i++) Engine.Step();
+    }
+
+    /// <summary>Steps the loop in real time, waiting on the network, until the condition holds.</summary>
+    public static bool Until(Func<bool> condition, float seconds = 5)
     {
         for (int i = 0; i < seconds / Time.deltaTime; i++)
         {
             Engine.Step();
-            if (until == null) continue;
             Thread.Sleep(20);
-            if (until()) return true;
+            if (condition()) return true;
         }
-        return until == null;
+        return false;
     }
 }

@@ -21,7 +21,7 @@ public class LobbyTests
         Assert.Equal("1. " + id + "\n", GM.connectedPlayers.text);
 
         phone.Send("join");
-        Game.Steps(0.5f);
+        Game.Until(() => GM.playerList.Count > 1, 1);
         Assert.Single(GM.playerList);
     }
 
