@@ -184,6 +184,9 @@ public class SpaceGameManager : MonoBehaviour
             print("Sending notes to the previous owners");
             Debug.Log(player.playerLog);
         }
+
+        //The target now owns the card, so it hears where the card goes next
+        supplies.addOwner(targetPlayer);
     }
 
     //Handles the distribution of resources to the players
