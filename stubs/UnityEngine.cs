@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         static long steps;
 
-        public static double time => steps * Time.deltaTime;
+        static double time => steps * Time.deltaTime;
 
         /// <summary>A template that is not in the scene, as a prefab asset is: it runs no scripts.</summary>
         public static GameObject Prefab(string name) => new GameObject(name, false);

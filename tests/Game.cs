@@ -18,6 +18,9 @@ public sealed class Server : IDisposable
         string script = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/server/server.js");
         ProcessStartInfo start = new ProcessStartInfo("node", script) { RedirectStandardOutput = true };
         start.Environment["PORT"] = "0";
+        // The tests block pool threads while they wait on sockets; more threads keep the socket
+        // client's own work from queuing behind them.
+        ThreadPool.SetMinThreads(16, 16);
         node = Process.Start(start);
         Url = "http://" + node.StandardOutput.ReadLine().Split(' ')[2];
     }
@@ -71,6 +74,14 @@ public static class Game
         PlanetView._instance = null;
         SpaceGameManager GM = GameScene.Load(server.Url);
         Engine.Step();
+        return GM;
+    }
+
+    /// <summary>Loads the scene with these players in the lobby, joined as addNewPlayer joins them.</summary>
+    public static SpaceGameManager Lobby(Server server, int players)
+    {
+        SpaceGameManager GM = Load(server);
+        for (int id = 1; id <= players; id++) GM.addNewPlayer(id);
         return GM;
     }
 

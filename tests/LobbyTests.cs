@@ -40,8 +40,7 @@ public class LobbyTests
     [Fact]
     public void EachPlayerGetsThePlanetOfItsType()
     {
-        SpaceGameManager GM = Game.Load(server);
-        for (int id = 1; id <= 10; id++) GM.addNewPlayer(id);
+        SpaceGameManager GM = Game.Lobby(server, 10);
 
         foreach (Player player in GM.playerList) Assert.Equal(player.planetType, player.myPlanet.name);
         Assert.Equal(30, GM.planets.Count);

@@ -10,17 +10,10 @@ public class RoundTests
 
     public RoundTests(Server server) => this.server = server;
 
-    SpaceGameManager Lobby(int players)
-    {
-        SpaceGameManager GM = Game.Load(server);
-        for (int id = 1; id <= players; id++) GM.addNewPlayer(id);
-        return GM;
-    }
-
     [Fact]
     public void StartPlacesThePlanetsOnACircleAndLinksThem()
     {
-        SpaceGameManager GM = Lobby(5);
+        SpaceGameManager GM = Game.Lobby(server, 5);
         string screen = Game.Screen(() => { GM.startGame(); Game.Steps(1); });
 
         Assert.False(GM.lobbyCanvas.activeSelf);
@@ -41,7 +34,7 @@ public class RoundTests
     [Fact]
     public void ResourceTicksDealCardsUpToFourAndCrises()
     {
-        SpaceGameManager GM = Lobby(2);
+        SpaceGameManager GM = Game.Lobby(server, 2);
         GM.startGame();
         GM.wave = 3;
 
@@ -55,7 +48,7 @@ public class RoundTests
     [Fact]
     public void ResolvingUsesOneMatchingCardOrKillsThePlayer()
     {
-        SpaceGameManager GM = Lobby(2);
+        SpaceGameManager GM = Game.Lobby(server, 2);
         GM.startGame();
         GM.timerNeeds = 1;
         Player fed = GM.playerList[0], starving = GM.playerList[1];

@@ -48,9 +48,7 @@ public class ShipTests
     [Fact]
     public void AShipArrivesWithItsCardAndTellsEachOwner()
     {
-        SpaceGameManager GM = Game.Load(server);
-        GM.addNewPlayer(1);
-        GM.addNewPlayer(2);
+        SpaceGameManager GM = Game.Lobby(server, 2);
         GM.startGame();
         Player sender = GM.playerList[0], target = GM.playerList[1];
         Resource card = Deal(GM, sender, 500);
@@ -69,9 +67,7 @@ public class ShipTests
     [Fact]
     public void ShipsThatTouchCrashAndTellTheirSenders()
     {
-        SpaceGameManager GM = Game.Load(server);
-        GM.addNewPlayer(1);
-        GM.addNewPlayer(2);
+        SpaceGameManager GM = Game.Lobby(server, 2);
         GM.startGame();
         Player one = GM.playerList[0], two = GM.playerList[1];
         Resource first = Deal(GM, one, 500), second = Deal(GM, two, 501);
