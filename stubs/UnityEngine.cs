@@ -38,7 +38,9 @@ namespace UnityEngine
 
         internal static void Add(GameObject obj) => scene.Add(obj);
 
-        internal static T Find<T>() => scene.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+        static IEnumerable<Component> Live => scene.Where(o => o.activeSelf).SelectMany(o => o.components);
+
+        internal static T Find<T>() => Live.OfType<T>().FirstOrDefault();
 
         internal static void Destroy(GameObject obj, float delay) => destroys.Add((obj, time + delay));
 
@@ -57,7 +59,7 @@ namespace UnityEngine
         public static void Step()
         {
             while (posted.TryDequeue(out Action action)) Run(action);
-            List<MonoBehaviour> live = scene.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            List<MonoBehaviour> live = Live.OfType<MonoBehaviour>().ToList();
             foreach (MonoBehaviour b in live.Where(b => !b.started).ToList()) { b.started = true; Call(b, "Start"); }
             foreach (MonoBehaviour b in live) Call(b, "FixedUpdate");
             foreach (MonoBehaviour b in live) Call(b, "Update");
@@ -73,7 +75,7 @@ namespace UnityEngine
 
             steps++;
             foreach (var d in destroys.Where(d => d.due <= time + 1e-6).ToList()) { destroys.Remove(d); scene.Remove(d.obj); }
-            if (steps % 50 == 0) Render();
+            if (steps % Math.Round(1 / Time.deltaTime) == 0) Render();
         }
 
         static void Collide(GameObject obj)
@@ -91,14 +93,14 @@ namespace UnityEngine
                 }
         }
 
-        /// <summary>Steps the loop in real time, one fixed step every 20 ms.</summary>
+        /// <summary>Steps the loop in real time, one fixed step every Time.deltaTime.</summary>
         public static void Run()
         {
             Stopwatch clock = Stopwatch.StartNew();
             for (long n = 1; ; n++)
             {
                 Step();
-                long wait = n * 20 - clock.ElapsedMilliseconds;
+                long wait = (long)(n * Time.deltaTime * 1000) - clock.ElapsedMilliseconds;
                 if (wait > 0) Thread.Sleep((int)wait);
             }
         }
@@ -132,7 +134,6 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal List<Component> components = new List<Component>();
-        bool active = true;
         bool inScene;
         public string tag = "Untagged";
 
@@ -148,9 +149,9 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public bool activeSelf => active;
+        public bool activeSelf { get; private set; } = true;
 
-        public void SetActive(bool value) => active = value;
+        public void SetActive(bool value) => activeSelf = value;
 
         public T AddComponent<T>() where T : Component
         {
