@@ -1,6 +1,6 @@
 // Stand-in for the engine's Socket.IO client component: On and Emit, with the real work done through
 // the SocketIOClient package. Received events reach their handlers on the engine loop's thread, from
-// the component's Update, never from the socket's thread.
+// the component's Update once the client is connected, never from the socket's thread.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -38,6 +38,8 @@ namespace SocketIO
 
         void Update()
         {
+            // An event can come in before the client counts as connected, when it can't yet answer
+            if (!socket.Connected) return;
             while (received.TryDequeue(out SocketIOEvent e))
                 if (handlers.TryGetValue(e.name, out List<Action<SocketIOEvent>> list))
                     foreach (Action<SocketIOEvent> handler in list) handler(e);

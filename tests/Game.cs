@@ -42,6 +42,8 @@ public sealed class Phone
         socket = new SocketIOClient.SocketIO(url, new SocketIOClient.SocketIOOptions { Transport = SocketIOClient.Transport.TransportProtocol.WebSocket });
         socket.On("playerInfo", r => infos.Enqueue(JsonDocument.Parse(r.GetValue<string>()).RootElement));
         socket.ConnectAsync().Wait();
+        // The connect task can end before the client counts as connected, and sends before then are lost
+        Assert.True(SpinWait.SpinUntil(() => socket.Connected, 5000), "phone not connected");
     }
 
     public void Send(string ev, params object[] data) => socket.EmitAsync(ev, data).Wait();
