@@ -20,7 +20,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
 	}
 
 	public virtual void Awake() {
-		if (_instance == null) {
+		if (_instance == null || _instance == this as T) {
 			_instance = this as T;
 			DontDestroyOnLoad(gameObject);
 		} else {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 [Collection("game")]
@@ -29,6 +30,25 @@ public class RoundTests
             foreach (Connection link in player.connections) Assert.True(GM.findPlayer(link.id).isAlreadyConnectedTo(player.id));
         }
         Assert.Equal(GM.playerList.Sum(p => p.connections.Count) / 2, Regex.Matches(screen, @"\[line\]").Count);
+    }
+
+    /// <summary>A script whose Awake reads the view before the view's own Awake has run.</summary>
+    class ReadsViewInAwake : MonoBehaviour
+    {
+        void Awake() => _ = PlanetView.Instance;
+    }
+
+    [Fact]
+    public void AViewReadBeforeItsAwakeStaysTheInstance()
+    {
+        Engine.Reset();
+        PlanetView._instance = null;
+        GameObject screen = Engine.Prefab("screen");
+        screen.AddComponent<ReadsViewInAwake>();
+        screen.AddComponent<PlanetView>();
+        PlanetView view = UnityEngine.Object.Instantiate(screen).GetComponent<PlanetView>();
+        Engine.Step();
+        Assert.Same(view, UnityEngine.Object.FindObjectOfType<PlanetView>());
     }
 
     [Fact]
