@@ -40,6 +40,7 @@ public static class GameScene
 
         GM.spaceShipTemplate = Engine.Prefab("ship");
         shipController ship = GM.spaceShipTemplate.AddComponent<shipController>();
+        ship.moveSpeed = 1f;
         ship.tolerance = 0.5f;
         GM.spaceShipTemplate.AddComponent<Rigidbody>();
         typeof(shipController).GetField("explosion", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ship, Engine.Prefab("explosion"));

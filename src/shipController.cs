@@ -27,8 +27,8 @@ public class shipController : MonoBehaviour
     void FixedUpdate()
     {
         // Moves along forward, which spawnShip points at the target with LookAt; each step covers
-        // Time.deltaTime units.
-        rb.MovePosition(transform.position + transform.forward * Time.deltaTime);
+        // moveSpeed * Time.deltaTime units.
+        rb.MovePosition(transform.position + transform.forward * moveSpeed * Time.deltaTime);
         // Arrival is measured against the target position taken in sendTheShip; a tolerance of
         // zero or less never counts as arrived.
         if (Vector3.Distance(transform.position,destination)<tolerance){

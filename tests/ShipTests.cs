@@ -37,12 +37,13 @@ public class ShipTests
         Assert.False(Game.Until(() => Object.FindObjectOfType<shipController>() != null, 1));
 
         while (phone.infos.TryDequeue(out _)) { }
+        GM.spaceShipTemplate.GetComponent<shipController>().moveSpeed = 2;
         phone.Send("ship", new { planet = target.planetType, resource = 500 });
         Assert.Empty(phone.Next().GetProperty("resources").EnumerateArray());
         shipController ship = Object.FindObjectOfType<shipController>();
         float distance = Vector3.Distance(ship.transform.position, ship.destination);
         Game.Steps(1);
-        Assert.Equal(distance - 1, Vector3.Distance(ship.transform.position, ship.destination), 1);
+        Assert.Equal(distance - 2, Vector3.Distance(ship.transform.position, ship.destination), 1);
     }
 
     [Fact]
