@@ -174,6 +174,7 @@ public class SpaceGameManager : MonoBehaviour
         print("Running the ship arrived function");
         //Add to the resource list of the target player onto their player card
         targetPlayer.resources.Add(supplies);
+        socketTest.sendPlayerInfo(targetPlayer.toJsonString());
 
         //Notify the previous owners
         foreach (Player player in supplies.previousOwners)

@@ -49,19 +49,24 @@ public class ShipTests
     [Fact]
     public void AShipArrivesWithItsCardAndTellsEachOwner()
     {
-        SpaceGameManager GM = Game.Lobby(server, 2);
+        SpaceGameManager GM = Game.Load(server);
+        Phone phone = new Phone(server.Url);
+        Player target = GM.findPlayer(phone.Join().GetProperty("id").GetInt32());
+        GM.addNewPlayer(1000);
+        Player sender = GM.findPlayer(1000);
         GM.startGame();
-        Player sender = GM.playerList[0], target = GM.playerList[1];
+        GM.timerResoures = 100;
         Resource card = Deal(GM, sender, 500);
 
         GM.spawnShip(sender.id, target.planetType, 500);
         Game.Steps(21);
+        Assert.True(Game.Until(() => phone.infos.Any(i => i.GetProperty("resources").EnumerateArray().Any(r => r.GetProperty("id").GetInt32() == 500))));
         GM.spawnShip(target.id, sender.planetType, 500);
         Game.Steps(21);
 
         Assert.Contains(card, sender.resources);
         Assert.Equal(2, sender.playerLog.Count(m => m.text.EndsWith("has arrived!")));
-        Assert.EndsWith("to 1 has arrived!", target.playerLog.Single().text);
+        Assert.EndsWith("to 1000 has arrived!", target.playerLog.Single().text);
         Assert.Null(Object.FindObjectOfType<shipController>());
     }
 
