@@ -162,7 +162,7 @@ public class SpaceGameManager : MonoBehaviour
         //Notify the previous owners
         foreach (Player player in lostSupplies.previousOwners)
         {
-            player.playerLog.Add(new Message("happy","The ship carrying "+lostSupplies.type+" that was heading to "+targetPlayer.name+" has crashed!"));
+            player.playerLog.Add(new Message("worried","The ship carrying "+lostSupplies.type+" that was heading to "+targetPlayer.name+" has crashed!"));
             //Update them on thier player canvas
             socketTest.sendPlayerInfo(player.toJsonString());
         }
@@ -179,7 +179,7 @@ public class SpaceGameManager : MonoBehaviour
         //Notify the previous owners
         foreach (Player player in supplies.previousOwners)
         {
-            player.playerLog.Add(new Message("worried", "The ship carrying "+supplies.type+" that was heading to "+targetPlayer.name+" has arrived!"));
+            player.playerLog.Add(new Message("happy", "The ship carrying "+supplies.type+" that was heading to "+targetPlayer.name+" has arrived!"));
             //Update them on thier player canvas
             socketTest.sendPlayerInfo(player.toJsonString());
             print("Sending notes to the previous owners");
@@ -233,7 +233,7 @@ public class SpaceGameManager : MonoBehaviour
     {
         // Picks with replacement, so one player can be hit several times in a tick and only the
         // last crisis stays.
-        for (int i = 0; i < numPlayers; i++)
+        for (int i = 0; i < numPlayers && playerList.Count > 0; i++)
         {
             // 1)get a random player
             Player badPlayer = playerList[Random.Range(0, playerList.Count)];
@@ -408,7 +408,7 @@ public class SpaceGameManager : MonoBehaviour
     public Resource findResource(int id)
     {
         // The placeholder is held by no player, so spawnShip rejects ids that are not found.
-        Resource returnedResource = new Resource(0,"test",0,playerList[0]); //Placeholder resource
+        Resource returnedResource = new Resource(0,"test",0); //Placeholder resource
         foreach (Resource resource in resourceList)
         {
             if (resource.id == id)
