@@ -13,7 +13,7 @@ public class PlanetView : Singleton<PlanetView>
     public void CreateConnections()
     {
         List<int> renderedIDList = new List<int>();
-        foreach (Player curPlayer in (GM.playerList))
+        foreach (Player curPlayer in GM.playerList)
         {
             List<Connection> availableConnections = findAvailableConnections(curPlayer);
             // Stops at the limit or when no partner is left, so a planet can end with fewer than
@@ -31,14 +31,14 @@ public class PlanetView : Singleton<PlanetView>
                 availableConnections = findAvailableConnections(curPlayer);
             }
 
-            foreach (Connection curConnection in (curPlayer.connections))
+            foreach (Connection curConnection in curPlayer.connections)
             {
                 // Players in the list were handled earlier and already drew their links, so each
                 // pair gets one line.
                 if (!isPairAlreadyDrawn(curConnection.id, renderedIDList))
                 {
-                    GameObject newLine = UnityEngine.Object.Instantiate(lineRenderer);
-                    LineRenderer lineRend = newLine.gameObject.GetComponent<LineRenderer>();
+                    GameObject newLine = Instantiate(lineRenderer);
+                    LineRenderer lineRend = newLine.GetComponent<LineRenderer>();
                     lineRend.SetPosition(0, new Vector3(curPlayer.myPlanet.transform.position.x, curPlayer.myPlanet.transform.position.y, curPlayer.myPlanet.transform.position.z + 4));
                     lineRend.SetPosition(1, new Vector3(GM.findPlayer(curConnection.id).myPlanet.transform.position.x, GM.findPlayer(curConnection.id).myPlanet.transform.position.y, GM.findPlayer(curConnection.id).myPlanet.transform.position.z + 4));
                 }

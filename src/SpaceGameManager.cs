@@ -132,7 +132,7 @@ public class SpaceGameManager : MonoBehaviour
         }
 
         var spaceShip = Instantiate(spaceShipTemplate, owner.myPlanet.transform.position,
-            Quaternion.identity) as GameObject;
+            Quaternion.identity);
 
         //Send the ship out to the player
         spaceShip.GetComponent<shipController>().sendTheShip(owner,target,resource);
@@ -303,10 +303,10 @@ public class SpaceGameManager : MonoBehaviour
             Player pl = playerList[i];
             // Before this, myPlanet holds a template from planets; it is replaced by the new
             // instance below.
-            planet = Instantiate(pl.myPlanet) as GameObject;
+            planet = Instantiate(pl.myPlanet);
 
             // Gather the angle of the planet from the total players
-            float angle = (float)(i * 1) / (playerList.Count) * 2 * Mathf.PI;
+            float angle = (float)i / playerList.Count * 2 * Mathf.PI;
             float x = Mathf.Cos(angle);
             float y = Mathf.Sin(angle);
 
@@ -320,7 +320,7 @@ public class SpaceGameManager : MonoBehaviour
             pl.y = y * distanceFromCenter;
             // The planet object is named after the player id.
             planet.name = pl.id.ToString();
-            planet.tag = planet.transform.tag = "Player";
+            planet.tag = "Player";
 
             //Make the planet bigger
             planet.transform.localScale = new Vector3(2f, 2f, 2f);
@@ -334,7 +334,7 @@ public class SpaceGameManager : MonoBehaviour
     public void addNewPlayer(int id)
     {
         // Joining is only allowed in the lobby and while a planet type remains.
-        if ((!gameStarted)&&(this.planetTypes.Count > 0))
+        if (!gameStarted && planetTypes.Count > 0)
         { // Only add people during the lobby states
             int planetIndex = Random.Range(0, planetTypes.Count);
             // planets is read with the same index as planetTypes, so both lose the taken entry;
