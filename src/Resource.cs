@@ -13,9 +13,9 @@ public class Resource {
     /// </summary>
     public List<Player> previousOwners = new List<Player>();
 	
-	public Resource(int uniqueID, string resource, int cardLevel, Player creator) {
+	public Resource(int uniqueID, string resourceType, int cardLevel, Player creator) {
         id = uniqueID;
-        type = resource;
+        type = resourceType;
         amount = cardLevel;
         previousOwners.Add(creator);
     }
@@ -23,10 +23,10 @@ public class Resource {
     /// <summary>
     /// Leaves previousOwners empty, so nobody is notified about a card made this way.
     /// </summary>
-    public Resource(int uniqueID, string resource, int cardLevel)
+    public Resource(int uniqueID, string resourceType, int cardLevel)
     {
         id = uniqueID;
-        type = resource;
+        type = resourceType;
         amount = cardLevel;
     }
 

@@ -253,9 +253,7 @@ public class SpaceGameManager : MonoBehaviour
         {
             if (player.crisis != null)
             {
-                // Stays true only when no card of the crisis type was found; then the player is
-                // marked dead.
-                bool containsResource = true;
+                bool missingResource = true;
 
                 //Find the crisis resource in their inventory                
                 for (int i = 0; i < player.resources.Count; i++)
@@ -264,13 +262,13 @@ public class SpaceGameManager : MonoBehaviour
                     {
                         //If they have the ability to solve their crisis consume that resource
                         player.resources.RemoveAt(i);
-                        containsResource = false;
+                        missingResource = false;
                         break;
                     }
                 }
 
                 //If player cant support their crisis, player is dead
-                if (containsResource)
+                if (missingResource)
                 {       
                     // Dead players stay in playerList and can still be dealt cards and crises.
                     player.state = "dead";
